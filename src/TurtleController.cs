@@ -1,0 +1,80 @@
+using UnityEngine;
+
+public class TurtleController : MonoBehaviour {
+	
+	public static bool hasHitMario = false;
+	
+	private bool hasHitWall = false;
+	private bool hasChangedDirection = true;
+	private Animator animator;
+	
+	public int turnTime;
+	public int speed;
+	public Collider2D[] boxColliders;
+	public LayerMask whatIsWall;
+	public Transform groundCheck;
+	public float groundCheckRadius;
+	
+	void Start () {
+		animator = GetComponent<Animator>();
+		boxColliders = new Collider2D[2];
+		// The array is replaced by the components found. Kill and OnTriggerEnter2D use indexes 0
+		// and 1, so at least two BoxCollider2D are required.
+		boxColliders = gameObject.GetComponents<BoxCollider2D>();
+	}
+	
+	private void FixedUpdate() {
+		// The check circle is tested against the wall mask. Each FixedUpdate with an overlap flips
+		// direction, so a contact lasting several physics steps can flip it more than once.
+		hasHitWall = Physics2D.OverlapCircle(groundCheck.position, groundCheckRadius, whatIsWall);
+		if(hasHitWall) {
+			hasChangedDirection = !hasChangedDirection;
+		}
+	}
+
+	// Update is called once per frame
+	void Update () {
+		if(!PlayerController.isPaused) {
+			Patrol();
+			Stomp();
+		}
+	}
+	
+	private void Patrol() {
+		if(hasChangedDirection) {
+			transform.Translate(-1*speed*Time.deltaTime, 0, 0);
+			transform.localScale = new Vector3(1,1,1);
+		}
+		else if(!hasChangedDirection) {
+			transform.Translate(speed*Time.deltaTime, 0, 0);
+			transform.localScale = new Vector3(-1,1,1);
+		}
+	}
+	
+	private void Kill() {
+		if(boxColliders[1].name == "Goomba0") {
+			PlayerController.isSmashing = true;
+		}
+	}
+
+	
+	private void Stomp() {
+		if(PlayerController.isSmashingTurtle) {
+			if(!SoundEffects.stomp.isPlaying) {
+				SoundEffects.stomp.Play();
+			}
+			// A stomp sets speed to 10 so the shell slides; nothing here sets it back.
+			speed = 10;
+		}
+		// isSmashingTurtle is global, so all turtles animate as stomped together.
+		animator.SetBool("isSmashingTurtle", PlayerController.isSmashingTurtle);
+	}
+	
+	private void OnTriggerEnter2D(Collider2D col) {
+		if(col.name == "Mario" && !hasHitMario) {
+			hasHitMario = true;
+			boxColliders[0].enabled = false;
+			boxColliders[1].enabled = false;
+		}
+	}
+}
