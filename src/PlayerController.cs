@@ -72,8 +72,6 @@ public class PlayerController : MonoBehaviour {
 		if(isUnderGround) {
 			transform.position = new Vector3(174.94f, 3.188f);
 		}
-		// Keeps this object across scene loads, so this instance carries on after LoadScene.
-		DontDestroyOnLoad(gameObject);
 	}
 	
 	// Use this for initialization
