@@ -248,6 +248,7 @@ public class PlayerController : MonoBehaviour {
 			if(!SoundEffects.gameOver.isPlaying) {
 				GameGUI.numberOfLives = 3;
 				GameGUI.numberOfCoins = 0;
+				isGameOver = false;
 				SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex);				
 			}
 		}	

@@ -145,6 +145,36 @@ public class GameTests {
 	}
 
 	[Fact]
+	public void FallingCostsALifeAndGameOverStartsANewGame () {
+		Begin();
+		Place(35.5f, 2.5f);
+		Run(40);
+		Assert.Equal(2, GameGUI.numberOfLives);
+		Assert.True(SoundEffects.die.isPlaying);
+		Assert.False(SoundEffects.theme1.isPlaying);
+		Run(150);
+		Assert.Equal(3, Mario.transform.position.x);
+		Assert.Equal(2.5f, Mario.transform.position.y, 2);
+		Assert.Equal(new[] { "X0", "X2" }, GUI.labels);
+		Run(10, "d");
+		Assert.True(Mario.transform.position.x > 3);
+
+		GameGUI.numberOfLives = 1;
+		GameGUI.numberOfCoins = 5;
+		Place(35.5f, 2.5f);
+		Run(40);
+		Assert.True(PlayerController.isGameOver);
+		Assert.DoesNotContain("GAME OVER", GUI.labels);
+		Run(160);
+		Assert.True(SoundEffects.gameOver.isPlaying);
+		Assert.Contains("GAME OVER", GUI.labels);
+		Run(200);
+		Assert.Equal(new[] { "X0", "X3" }, GUI.labels);
+		Run(10, "d");
+		Assert.True(Mario.transform.position.x > 3);
+	}
+
+	[Fact]
 	public void PauseFreezesThePlayerAndTheEnemies () {
 		Begin();
 		Run(5);
