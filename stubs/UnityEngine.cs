@@ -147,25 +147,22 @@ namespace UnityEngine {
 
 	public class MonoBehaviour : Behaviour {
 		internal bool started;
-		List<float[]> timers = new List<float[]>();
-		List<string> invokes = new List<string>();
+		// Each repeating invoke: its method, next time due and repeat rate.
+		List<Tuple<string, float[]>> invokes = new List<Tuple<string, float[]>>();
 
 		public static void print (object message) { Debug.Log(message); }
 
 		public void InvokeRepeating (string methodName, float time, float repeatRate) {
-			invokes.Add(methodName);
-			timers.Add(new float[] { Time.time + time, repeatRate });
+			invokes.Add(Tuple.Create(methodName, new float[] { Time.time + time, repeatRate }));
 		}
 
-		public void CancelInvoke () { invokes.Clear(); timers.Clear(); }
+		public void CancelInvoke () { invokes.Clear(); }
 
 		internal void RunInvokes () {
-			for (int i = 0; i < invokes.Count; i++) {
-				if (timers[i][0] > Time.time + 0.001f) continue;
-				float[] timer = timers[i];
-				timer[0] += timer[1];
-				Send(invokes[i], null);
-				if (!timers.Contains(timer)) return;
+			foreach (Tuple<string, float[]> invoke in invokes.ToList()) {
+				if (!invokes.Contains(invoke) || invoke.Item2[0] > Time.time + 0.001f) continue;
+				invoke.Item2[0] += invoke.Item2[1];
+				Send(invoke.Item1, null);
 			}
 		}
 
@@ -329,15 +326,18 @@ namespace UnityEngine {
 				foreach (Collider2D a in body.gameObject.GetComponents<Collider2D>().Where(c => c.enabled))
 					foreach (Collider2D b in Colliders())
 						if (b.gameObject != a.gameObject && (a.isTrigger || b.isTrigger) && a.Touches(b)) now.Add(Tuple.Create(a, b));
-			foreach (Tuple<Collider2D, Collider2D> pair in now.Except(touching).ToList()) {
-				pair.Item1.gameObject.SendMessage("OnTriggerEnter2D", pair.Item2);
-				pair.Item2.gameObject.SendMessage("OnTriggerEnter2D", pair.Item1);
-			}
-			foreach (Tuple<Collider2D, Collider2D> pair in touching.Except(now).ToList()) {
-				pair.Item1.gameObject.SendMessage("OnTriggerExit2D", pair.Item2);
-				pair.Item2.gameObject.SendMessage("OnTriggerExit2D", pair.Item1);
-			}
+			HashSet<Tuple<Collider2D, Collider2D>> before = touching;
 			touching = now;
+			Notify(now.Except(before), "OnTriggerEnter2D");
+			Notify(before.Except(now), "OnTriggerExit2D");
+		}
+
+		// Tells both objects of each pair, each given the other's collider.
+		static void Notify (IEnumerable<Tuple<Collider2D, Collider2D>> pairs, string message) {
+			foreach (Tuple<Collider2D, Collider2D> pair in pairs.ToList()) {
+				pair.Item1.gameObject.SendMessage(message, pair.Item2);
+				pair.Item2.gameObject.SendMessage(message, pair.Item1);
+			}
 		}
 	}
 }
