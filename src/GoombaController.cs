@@ -52,9 +52,9 @@ public class GoombaController : MonoBehaviour {
 	}
 	
 	private void Die() {
-		// isSmashing is global, so every goomba dies when the player lands on any smashable
-		// object.
-		if(PlayerController.isSmashing && !isDying) {
+		// Only the goomba under the player's feet is smashed.
+		bool isSmashed = PlayerController.isSmashing && PlayerController.smashedCollider.gameObject == gameObject;
+		if(isSmashed && !isDying) {
 			GetComponent<CircleCollider2D>().enabled = false;
 			GetComponent<EdgeCollider2D>().enabled = false;
 			if(!SoundEffects.squish.isPlaying) SoundEffects.squish.Play();
@@ -62,7 +62,7 @@ public class GoombaController : MonoBehaviour {
 			gameObject.layer = LayerMask.NameToLayer("NULL");
 			Destroy(gameObject, 1.0f);
 		}
-		animator.SetBool("isSmashing", PlayerController.isSmashing);
+		animator.SetBool("isSmashing", isSmashed);
 	}
 	
 	private void OnTriggerEnter2D(Collider2D col) {

@@ -1,11 +1,16 @@
 using UnityEngine;
+#if UNITY_EDITOR
 using UnityEditor;
+#endif
 using UnityEngine.SceneManagement;
 
 public class PlayerController : MonoBehaviour {
 
 	public static bool isSmashing = false;
 	public static bool isSmashingTurtle = false;
+	// The colliders under the player's feet, so only the enemy stomped on is smashed.
+	public static Collider2D smashedCollider = null;
+	public static Collider2D smashedTurtleCollider = null;
 	public static bool isOverPipe = false;
 	public static bool isDying = false;
 	public static bool isPaused = false;
@@ -13,8 +18,8 @@ public class PlayerController : MonoBehaviour {
 	public static bool isBouncing = false;
 	
 	/// <summary>
-	/// Static so it survives scene loads; Awake uses it to place the player at the underground exit
-	/// when the overground level reloads.
+	/// Static so it survives scene loads; Awake uses it once to place the player at the underground
+	/// exit when the overground level reloads, then clears it.
 	/// </summary>
 	private static bool isUnderGround = false;
 	
@@ -71,6 +76,7 @@ public class PlayerController : MonoBehaviour {
 	void Awake () {
 		if(isUnderGround) {
 			transform.position = new Vector3(174.94f, 3.188f);
+			isUnderGround = false;
 		}
 	}
 	
@@ -97,8 +103,8 @@ public class PlayerController : MonoBehaviour {
 	void FixedUpdate () {
 		// All four checks use the same circle at the feet, each against its own layer mask.
 		grounded = Physics2D.OverlapCircle(groundCheck.position, groundCheckRadius, whatIsGround);
-		isSmashing = Physics2D.OverlapCircle(groundCheck.position, groundCheckRadius, whatIsSmashable);
-		isSmashingTurtle = Physics2D.OverlapCircle(groundCheck.position, groundCheckRadius, whatIsSmashableTurtle);
+		isSmashing = smashedCollider = Physics2D.OverlapCircle(groundCheck.position, groundCheckRadius, whatIsSmashable);
+		isSmashingTurtle = smashedTurtleCollider = Physics2D.OverlapCircle(groundCheck.position, groundCheckRadius, whatIsSmashableTurtle);
 		isOverPipe = Physics2D.OverlapCircle(groundCheck.position, groundCheckRadius, whatIsPipe);
 		// A stomp sets isBouncing, which PlayerJump consumes in the next Update to give a jump
 		// without input.
@@ -214,14 +220,15 @@ public class PlayerController : MonoBehaviour {
 				isGameOver = true;
 			}
 		}
-		// When the die sound finishes, the level reloads unless lives are gone. In that case
-		// GameOver waits for its own sound, then resets lives and coins.
+		// When the die sound finishes, the level reloads unless lives are gone. In that case the
+		// game-over sound plays, and GameOver waits for it, then resets lives and coins.
 		if(!SoundEffects.die.isPlaying && isDying) {
 			isDying = false;
 			if(!isGameOver) {
 				SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex);
+			} else {
+				SoundEffects.gameOver.Play();
 			}
-			SoundEffects.gameOver.Play();	
 		}
 	}
 	
@@ -286,7 +293,9 @@ public class PlayerController : MonoBehaviour {
 		}
 		if(levelIsFinished && !SoundEffects.levelClear.isPlaying) {
 			// Ends play mode only; this relies on UnityEditor, so it runs only inside the editor.
+			#if UNITY_EDITOR
 			EditorApplication.isPlaying = false;
+			#endif
 		}
 	}
 }

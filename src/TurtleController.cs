@@ -24,10 +24,11 @@ public class TurtleController : MonoBehaviour {
 	}
 	
 	private void FixedUpdate() {
-		// The check circle is tested against the wall mask. Each FixedUpdate with an overlap flips
-		// direction, so a contact lasting several physics steps can flip it more than once.
+		// The check circle is tested against the wall mask. Direction flips once, when a contact
+		// starts, even if it lasts several physics steps.
+		bool wasHittingWall = hasHitWall;
 		hasHitWall = Physics2D.OverlapCircle(groundCheck.position, groundCheckRadius, whatIsWall);
-		if(hasHitWall) {
+		if(hasHitWall && !wasHittingWall) {
 			hasChangedDirection = !hasChangedDirection;
 		}
 	}
@@ -59,15 +60,16 @@ public class TurtleController : MonoBehaviour {
 
 	
 	private void Stomp() {
-		if(PlayerController.isSmashingTurtle) {
+		// Only the turtle under the player's feet is stomped.
+		bool isSmashed = PlayerController.isSmashingTurtle && PlayerController.smashedTurtleCollider.gameObject == gameObject;
+		if(isSmashed) {
 			if(!SoundEffects.stomp.isPlaying) {
 				SoundEffects.stomp.Play();
 			}
 			// A stomp sets speed to 10 so the shell slides; nothing here sets it back.
 			speed = 10;
 		}
-		// isSmashingTurtle is global, so all turtles animate as stomped together.
-		animator.SetBool("isSmashingTurtle", PlayerController.isSmashingTurtle);
+		animator.SetBool("isSmashingTurtle", isSmashed);
 	}
 	
 	private void OnTriggerEnter2D(Collider2D col) {

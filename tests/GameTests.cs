@@ -20,7 +20,6 @@ public class GameTests {
 	static void Begin (int scene = 0) {
 		PlayerController.isSmashing = PlayerController.isSmashingTurtle = PlayerController.isOverPipe = PlayerController.isBouncing = false;
 		PlayerController.isDying = PlayerController.isPaused = PlayerController.isGameOver = false;
-		typeof(PlayerController).GetField("isUnderGround", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
 		GameGUI.numberOfCoins = 0;
 		GameGUI.numberOfLives = 3;
 		GoombaController.hasHitMario = TurtleController.hasHitMario = false;
@@ -118,6 +117,7 @@ public class GameTests {
 		Assert.NotNull(GameObject.Find("Goomba0"));
 		Run(50);
 		Assert.Null(GameObject.Find("Goomba0"));
+		Assert.NotNull(GameObject.Find("Goomba1"));
 		Assert.Equal(3, GameGUI.numberOfLives);
 		Begin();
 		Place(58, 2.5f);
@@ -131,11 +131,20 @@ public class GameTests {
 		Begin();
 		GameObject turtle = GameObject.Find("Turtle");
 		turtle.transform.position = new Vector3(95.5f, 2.6f);
-		Run(30);
+		// A slow frame runs two physics steps; the turtle still turns once at the wall.
+		MethodInfo physicsStep = typeof(TurtleController).GetMethod("FixedUpdate", BindingFlags.Instance | BindingFlags.NonPublic);
+		for (int i = 0; i < 30; i++) {
+			physicsStep.Invoke(turtle.GetComponent<TurtleController>(), null);
+			Run(1);
+		}
 		Assert.Equal(-1, turtle.transform.localScale.x);
+		GameObject other = new GameObject("Turtle1");
+		other.AddComponent<Animator>();
+		other.AddComponent<TurtleController>().groundCheck = other.transform;
 		Place(turtle.transform.position.x, 5);
 		Run(20);
 		Assert.Equal(10, turtle.GetComponent<TurtleController>().speed);
+		Assert.Equal(0, other.GetComponent<TurtleController>().speed);
 		Assert.True(SoundEffects.stomp.isPlaying);
 		Assert.True(Body.velocity.y > 0);
 		Begin();
@@ -152,7 +161,9 @@ public class GameTests {
 		Assert.Equal(2, GameGUI.numberOfLives);
 		Assert.True(SoundEffects.die.isPlaying);
 		Assert.False(SoundEffects.theme1.isPlaying);
+		AudioSource gameOver = SoundEffects.gameOver;
 		Run(150);
+		Assert.False(gameOver.isPlaying);
 		Assert.Equal(3, Mario.transform.position.x);
 		Assert.Equal(2.5f, Mario.transform.position.y, 2);
 		Assert.Equal(new[] { "X0", "X2" }, GUI.labels);
@@ -212,6 +223,9 @@ public class GameTests {
 		Run(40);
 		for (int i = 0; i < 20 && SceneManager.GetActiveScene().buildIndex == 1; i++) Run(1);
 		Assert.Equal(new Vector3(174.94f, 3.188f), Mario.transform.position);
+		Place(35.5f, 2.5f);
+		Run(190);
+		Assert.Equal(3, Mario.transform.position.x);
 	}
 
 	[Fact]
