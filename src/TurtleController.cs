@@ -17,9 +17,8 @@ public class TurtleController : MonoBehaviour {
 	
 	void Start () {
 		animator = GetComponent<Animator>();
-		boxColliders = new Collider2D[2];
-		// The array is replaced by the components found. Kill and OnTriggerEnter2D use indexes 0
-		// and 1, so at least two BoxCollider2D are required.
+		// The array holds the components found. Kill and OnTriggerEnter2D use indexes 0 and 1, so
+		// at least two BoxCollider2D are required.
 		boxColliders = gameObject.GetComponents<BoxCollider2D>();
 	}
 	
